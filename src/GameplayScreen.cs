@@ -162,12 +162,12 @@ namespace IceNine
 			TransitionOffTime = TimeSpan.FromSeconds(0.5);
 
 			// Choose the cannon velocity increment and the game rate by difficulty.
-			if ((int)Options.currentDifficulty == (int)Difficulty.Beginner || Options.currentDifficulty == Difficulty.Normal)
+			if ((int)Options.currentDifficulty == (int)Difficulty.Easy || Options.currentDifficulty == Difficulty.Normal)
 			{
 				levelVelocityIncrement = 0.15f;
 				cannonVelocityIncrement = 0.001f;
 			}
-			if ((int)Options.currentDifficulty == (int)Difficulty.Beginner)
+			if ((int)Options.currentDifficulty == (int)Difficulty.Easy)
 				chainRewardAmount = chainChainAmount;
 		}
 
@@ -324,7 +324,7 @@ namespace IceNine
 			if (IsActive && !Guide.IsVisible)
 			{
 				// Update FPS counter.
-				deltaFPSTime += (float)gameTime.ElapsedRealTime.TotalSeconds;
+				deltaFPSTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
 				// Update frame counter for all sprites - frames not dependent on game state.
 				foreach (GameObject obj in players)
@@ -969,6 +969,8 @@ namespace IceNine
 
 			if (Options.currentLevelWait == true) // only if level wait enabled - else simply go on with Gameplay
 				currGameState = GameState.LevelWait;
+			else
+				currGameState = GameState.Gameplay;
 		}
 
 
@@ -990,7 +992,7 @@ namespace IceNine
 			ScreenManager.GraphicsDevice.Clear(Color.Black);
 
 			SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
 			spriteBatch.Draw(backgroundTexture, viewportRect, Color.White);
 

@@ -231,7 +231,7 @@ namespace IceNine
             Vector2 scorePos = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width - targetPos.X, targetPos.Y);
             Vector2 origin;
             // Alpha follows the screen transition, so the table fades in and out with the menu.
-            Color textColor = new Color(255, 255, 255, TransitionAlpha);
+            Color textColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
 
