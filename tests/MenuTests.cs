@@ -34,13 +34,19 @@ namespace IceNine.Tests
         }
 
         [Fact]
-        public void ExitAsksFirstAndCancelStaysInTheMenu()
+        public void ExitAsksFirstThenEndsTheProgram()
         {
+            bool exiting = false;
+            game.Game.Exiting += (sender, e) => exiting = true;
+
             game.Press(Keys.Up, Keys.Enter);
             Assert.IsType<MessageBoxScreen>(game.Top);
-
             game.Press(Keys.Escape);
             Assert.IsType<MainMenuScreen>(game.Top);
+            Assert.False(exiting);
+
+            game.Press(Keys.Enter, Keys.Enter);
+            Assert.True(exiting);
         }
 
         [Fact]
