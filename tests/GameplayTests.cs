@@ -111,6 +111,8 @@ namespace IceNine.Tests
             {
                 HighScores.data = new SaveHighScores();
                 Options.currentDifficulty = Difficulty.Insane;
+                // No extra catcher may come back to put the game over off.
+                Options.currentExtra = 3;
                 GameplayScreen play = StartGame();
                 GameObject[] players = GameFixture.Get<GameObject[]>(play, "players");
                 players[0].alive = false;
@@ -125,14 +127,14 @@ namespace IceNine.Tests
                 if (score > 0)
                 {
                     game.StepUntil(() => game.Top is HighScoresScreen);
-                    HighScoreSet table = HighScores.data.table[(int)Difficulty.Insane][0][0];
+                    HighScoreSet table = HighScores.data.table[(int)Difficulty.Insane][3][0];
                     Assert.Equal("Tester", table.names[1]);
                     Assert.Equal(Field(play, "score"), table.scores[1]);
                 }
                 else
                 {
                     Assert.IsType<MainMenuScreen>(game.Top);
-                    Assert.DoesNotContain("Tester", HighScores.data.table[(int)Difficulty.Insane][0][0].names);
+                    Assert.DoesNotContain("Tester", HighScores.data.table[(int)Difficulty.Insane][3][0].names);
                 }
             }
         }
