@@ -28,7 +28,7 @@ namespace IceNine
 
         /// <summary>
         /// Kept for the whole run once the player picks it, so the selector is shown only while
-        /// this is null (or, when saving, while the device is disconnected).
+        /// this is null or the device is disconnected.
         /// </summary>
         static StorageDevice storageDevice;
         /// <summary>
@@ -112,7 +112,7 @@ namespace IceNine
         static void DoSave()
         {
             //opens the container in the storage device
-            StorageContainer container = storageDevice.OpenContainer(containerName);
+            using StorageContainer container = storageDevice.OpenContainer(containerName);
 
             //path of the temporary file
             string tempFilename = Path.Combine(container.Path, tempFile);
@@ -127,7 +127,7 @@ namespace IceNine
                 string finalFilename;
 
                 //FileStream that creates a temp file between serializations
-                FileStream file = File.Open(tempFilename, FileMode.Create);
+                using FileStream file = File.Open(tempFilename, FileMode.Create);
 
                 //if either the current (or the next) file to save is HighScores
                 if (fileType == FileType.HighScores ||
@@ -176,16 +176,15 @@ namespace IceNine
         }
 
         /// <summary>
-        /// Loads the requested files from the chosen device. Unlike Save, this only checks for a
-        /// null device, not a disconnected one, and has no trial restriction. A missing file is
-        /// skipped, so the current in-memory data stays as it is.
+        /// Loads the requested files from the chosen device. Unlike Save, this has no trial
+        /// restriction. A missing file is skipped, so the current in-memory data stays as it is.
         /// </summary>
         public static void Load(FileType loadFile, GameScreen screen)
         {
             fileType = loadFile;
 
             //if the device is not connected
-            if (storageDevice == null)
+            if (storageDevice == null || !storageDevice.IsConnected)
             {
                 //wrap this all in a try catch block because we don't know that the user
                 //has finished signing in yet
@@ -242,7 +241,7 @@ namespace IceNine
         static void DoLoad()
         {
             //opens the container on the selected storage device
-            StorageContainer container = storageDevice.OpenContainer(containerName);
+            using StorageContainer container = storageDevice.OpenContainer(containerName);
 
             //if we're doing high scores or all, we start there
             if (fileType == FileType.HighScores ||
@@ -255,7 +254,7 @@ namespace IceNine
                 if (File.Exists(filename))
                 {
                     //open for reading
-                    FileStream file =
+                    using FileStream file =
                         File.Open(filename, FileMode.Open, FileAccess.Read);
 
                     //startup the deserialization
@@ -276,7 +275,7 @@ namespace IceNine
 
                 if (File.Exists(filename))
                 {
-                    FileStream file =
+                    using FileStream file =
                         File.Open(filename, FileMode.Open, FileAccess.Read);
 
                     XmlSerializer serializer = new XmlSerializer(typeof(SaveOptions));
