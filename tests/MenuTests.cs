@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -136,7 +137,7 @@ namespace IceNine.Tests
             Assert.IsType<MessageBoxScreen>(game.Top);
             game.Press(Keys.Enter);
             Assert.IsType<MainMenuScreen>(game.Top);
-            Assert.Equal(2, System.Array.FindAll(game.Screens.GetScreens(), s => !s.IsExiting).Length);
+            Assert.Equal(2, game.Screens.GetScreens().Count(s => !s.IsExiting));
         }
     }
 }
