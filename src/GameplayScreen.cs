@@ -35,10 +35,10 @@ namespace IceNine
 		const  int	iceChainHoldFrames = 120;
 		const  int	iceChainSlideFrames = 280;
 		/// <summary>
-		/// Every 50th consecutive catch shows the chain banner; on Beginner this is also the reward
+		/// Every 50th consecutive catch shows the chain banner; on Easy this is also the reward
 		/// interval, otherwise chainRewardAmount (100) is.
 		/// </summary>
-		const  int	chainChainAmount = 50;
+		const  int	chainDisplayAmount = 50;
 
 		const string	pauseString = "PAUSE";
 
@@ -105,7 +105,7 @@ namespace IceNine
 		/// <summary>
 		/// Must stay above zero; AddScore takes currChain modulo this value.
 		/// </summary>
-		int							chainRewardAmount = 100;	// --100 at normal difficulty, 50 on beginner
+		int							chainRewardAmount = 100;	// --100 at normal difficulty, 50 on easy
 		int							lastChain;	// --last chain value for chain display - value remains while slide is
 														// taking place.
 		int							chainSlideIn = 0;	// --chain display slide value - time for display slide to occur
@@ -168,7 +168,7 @@ namespace IceNine
 				cannonVelocityIncrement = 0.001f;
 			}
 			if ((int)Options.currentDifficulty == (int)Difficulty.Easy)
-				chainRewardAmount = chainChainAmount;
+				chainRewardAmount = chainDisplayAmount;
 		}
 
 
@@ -259,9 +259,9 @@ namespace IceNine
 			fontGameHUD = content.Load<SpriteFont>(@"Fonts\GameHUD");
 
 			// Center the pause string on the screen.
-			Vector2 PauseMeasure = fontGameHUD.MeasureString(pauseString);
-			pauseDrawPoint.X = (float)(centerXY.X - PauseMeasure.X / 2.0);
-			pauseDrawPoint.Y = (float)(centerXY.Y - PauseMeasure.Y / 2.0);
+			Vector2 pauseMeasure = fontGameHUD.MeasureString(pauseString);
+			pauseDrawPoint.X = (float)(centerXY.X - pauseMeasure.X / 2.0);
+			pauseDrawPoint.Y = (float)(centerXY.Y - pauseMeasure.Y / 2.0);
 
 			viewportRect = new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width,
 				ScreenManager.GraphicsDevice.Viewport.Height);
@@ -375,7 +375,7 @@ namespace IceNine
 					
 
 					UpdateIceBalls();
-					Update_Blowups();
+					UpdateBlowups();
 
 					// Update cannon.
 					cannon.rotation += cannonDirection * cannonVelocityFactor;
@@ -398,7 +398,7 @@ namespace IceNine
 					}
 
 					// Update blowups.
-					Update_Blowups();
+					UpdateBlowups();
 				}
 			}
 		}
@@ -450,7 +450,7 @@ namespace IceNine
 		/// Called when a player clicks an OK box in the popup (clicking B will pass 
 		/// through this general code for now)
 		/// </summary>
-		void gameOverConfirmed(object sender, PlayerIndexEventArgs e)
+		void GameOverConfirmed(object sender, PlayerIndexEventArgs e)
 		{
 			// A position of -1 means the score does not place in the table, so no name is asked
 			// for.
@@ -552,11 +552,11 @@ namespace IceNine
 					ball.position += ball.velocity;
 
 					// Check if this ball is offscreen - off circlular orbit to the outside.
-					Vector2 CenterPoint = new Vector2(centerX - ball.center.X, centerY - ball.center.Y);
+					Vector2 centerPoint = new Vector2(centerX - ball.center.X, centerY - ball.center.Y);
 					// Measured from the hub to the ball's top-left, matched by offsetting the
 					// centre by the ball's half-size; the extra 15 pixels let the ball clear the
 					// outermost catcher first.
-					if (Vector2.Distance(CenterPoint, ball.position) >= radius + 15)
+					if (Vector2.Distance(centerPoint, ball.position) >= radius + 15)
 					{
 						KillBall(ball);
 
@@ -579,7 +579,7 @@ namespace IceNine
 								if (ballBlowup.alive == true)
 								{
 									// Staggers the remaining balls 3 frames apart (1, 4, 7, ...)
-									// so they burst one after another; Update_Blowups kills each
+									// so they burst one after another; UpdateBlowups kills each
 									// when its countdown reaches zero.
 									ballBlowup.countdownFrames = currentFrames;
 									currentFrames += 3;
@@ -640,7 +640,7 @@ namespace IceNine
 		/// <summary>
 		/// Update all blowups, including playing out blow up animation for destroyed player.
 		/// </summary>
-		public void Update_Blowups()
+		public void UpdateBlowups()
 		{
 			bool anyBlowup = false;
 			int oldFrame;
@@ -704,8 +704,8 @@ namespace IceNine
 						gameOverMessageBox = new MessageBoxScreen("GAME OVER", false);
 						// Both accept and cancel go to the same handler, so dismissing the box
 						// either way leads to high-score entry or the menu.
-						gameOverMessageBox.Accepted += new EventHandler<PlayerIndexEventArgs>(gameOverConfirmed);
-						gameOverMessageBox.Cancelled += new EventHandler<PlayerIndexEventArgs>(gameOverConfirmed);
+						gameOverMessageBox.Accepted += new EventHandler<PlayerIndexEventArgs>(GameOverConfirmed);
+						gameOverMessageBox.Cancelled += new EventHandler<PlayerIndexEventArgs>(GameOverConfirmed);
 						ScreenManager.AddScreen(gameOverMessageBox, ControllingPlayer);
 					}
 					else
@@ -901,7 +901,7 @@ namespace IceNine
 			}
 
 			// Check chain display.
-			if (currChain % chainChainAmount == 0)
+			if (currChain % chainDisplayAmount == 0)
 			{
 				lastChain = currChain;
 				chainSlideIn = iceChainHoldFrames + iceChainSlideFrames;
