@@ -162,12 +162,12 @@ namespace IceNine
 			TransitionOffTime = TimeSpan.FromSeconds(0.5);
 
 			// Choose the cannon velocity increment and the game rate by difficulty.
-			if ((int)Options.currentDifficulty == (int)Difficulty.Easy || Options.currentDifficulty == Difficulty.Normal)
+			if (Options.currentDifficulty == Difficulty.Easy || Options.currentDifficulty == Difficulty.Normal)
 			{
 				levelVelocityIncrement = 0.15f;
 				cannonVelocityIncrement = 0.001f;
 			}
-			if ((int)Options.currentDifficulty == (int)Difficulty.Easy)
+			if (Options.currentDifficulty == Difficulty.Easy)
 				chainRewardAmount = chainDisplayAmount;
 		}
 
@@ -253,7 +253,7 @@ namespace IceNine
 			blowups = new GameObject[maxBlowups];
 			for (int i = 0; i < maxBlowups; i++)
 			{
-				blowups[i] = new GameObject(blowupTextures, 10, 3);
+				blowups[i] = new GameObject(blowupTextures, maxBlowups, 3);
 			}
 
 			fontGameHUD = content.Load<SpriteFont>(@"Fonts\GameHUD");
@@ -1100,7 +1100,7 @@ namespace IceNine
 				}
 
 				// Always increment for the next vertical ball in the HUD.
-				leftBallPoint.Y += ((float)iceballTexture.Height + 10.0f);  // 10 pixels of spacing
+				leftBallPoint.Y += (iceballTexture.Height + 10.0f);  // 10 pixels of spacing
 			}
 
 			// Draw blowup sprites.

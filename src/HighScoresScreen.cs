@@ -30,7 +30,7 @@ namespace IceNine
         /// Wraps around, so the menu's ++ and -- never leave the range used to index the table.
         /// Stepping past Insane gives Easy, and going below zero gives Insane.
         /// </summary>
-        public Difficulty viewDifficulty { get { return difficulty; } set { if ((int)value > (int)Difficulty.Insane) difficulty = Difficulty.Easy; else if ((int)value < 0) difficulty = Difficulty.Insane; else difficulty = value; } }
+        public Difficulty viewDifficulty { get { return difficulty; } set { if (value > Difficulty.Insane) difficulty = Difficulty.Easy; else if (value < 0) difficulty = Difficulty.Insane; else difficulty = value; } }
         protected Difficulty difficulty;
         /// <summary>
         /// Wraps the same way over the Options.extraPoints indices. With four entries, 4 becomes 0

@@ -166,7 +166,7 @@ namespace IceNine
 
             // Maps 0 to 100 onto the 0.0 to 1.0 range, so 50 becomes 0.5. The player volume also
             // changes while deserializing, because the property setter calls this method.
-            MediaPlayer.Volume = (float)musicVolume / 100.0F;
+            MediaPlayer.Volume = musicVolume / 100.0F;
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace IceNine
                 sfxVolume = volume;
 
             // Same mapping as the music volume, applied globally to all sound effects.
-            SoundEffect.MasterVolume = (float)sfxVolume / 100.0F;
+            SoundEffect.MasterVolume = sfxVolume / 100.0F;
         }
     }
 
