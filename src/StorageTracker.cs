@@ -196,7 +196,7 @@ namespace IceNine
                         //show it
                         //set it up with async data in its place that is actually
                         //the screen the manager wants to send to us
-                        Guide.BeginShowStorageDeviceSelector(callbackLoad, screen);
+                        Guide.BeginShowStorageDeviceSelector(CallbackLoad, screen);
                     }
                 }
                 //and catch if we break it
@@ -214,7 +214,7 @@ namespace IceNine
         /// Callback for async loading storage device selector
         /// </summary>
         /// <param name="ar"></param>
-        static void callbackLoad(IAsyncResult ar)
+        static void CallbackLoad(IAsyncResult ar)
         {
             // The screen passed to Load comes back as AsyncState, so the callback can refresh it
             // after the data changes.
