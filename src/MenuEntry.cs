@@ -19,17 +19,17 @@ namespace IceNine
         public event EventHandler<PlayerIndexEventArgs> EntryLeft;
         public event EventHandler<PlayerIndexEventArgs> EntryRight;
 
-        protected internal virtual void OnSelectEntry(PlayerIndex playerIndex)
+        internal void OnSelectEntry(PlayerIndex playerIndex)
         {
             Raise(Selected, playerIndex);
         }
 
-        protected internal virtual void OnEntryLeft(PlayerIndex playerIndex)
+        internal void OnEntryLeft(PlayerIndex playerIndex)
         {
             Raise(EntryLeft, playerIndex);
         }
 
-        protected internal virtual void OnEntryRight(PlayerIndex playerIndex)
+        internal void OnEntryRight(PlayerIndex playerIndex)
         {
             Raise(EntryRight, playerIndex);
         }
